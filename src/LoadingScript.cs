@@ -1,0 +1,42 @@
+using Sfs2X.Entities.Data;
+using drasaria.data;
+using UnityEngine;
+using UnityEngine.Events;
+
+public class LoadingScript : MonoBehaviour {
+
+    public GameObject loadingPanel;
+    private float timeOut = 30;
+    public static LoadingScript Instance;
+
+    public UnityEventCommon eventLoadingTimeOut;
+
+    public bool isRepeatForever = false;
+
+    private void Awake()
+    {
+        Instance = this;
+    }
+
+    // Use this for initialization
+    void Start () {
+
+	}
+
+	void Update () {
+        if (!isRepeatForever)
+        {
+            timeOut -= Time.deltaTime;
+            if (timeOut < 0)
+            {
+                loadingPanel.SetActive(false);
+                eventLoadingTimeOut.Invoke();
+            } 
+        }
+    }
+
+    public void ShowLoading(bool isShow) {
+        loadingPanel.SetActive(isShow);
+        transform.SetAsLastSibling();
+    }
+}

@@ -1,0 +1,77 @@
+using System.Collections;
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+
+
+public class MoneyBarScript : MonoBehaviour
+{
+    public TextMeshProUGUI textCurrentChip;
+    private double currentChip;
+    private bool isFirstShow = true;
+
+    public void Start()
+    {
+        GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_MONEY, OnUpdateMoney);
+        if (LocalDataManager.Instance.UserProfile != null)
+            GUIManager.Instance.NotifyGUIEvent(GUIEvent.GUI_USER_VARIABLE_UPDATE_MONEY, LocalDataManager.Instance.UserProfile.money);
+    }
+
+    private void OnDisable()
+    {
+        GUIManager.Instance.RemoveGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_MONEY, OnUpdateMoney);
+    }
+
+    private void OnUpdateMoney(string guiEventType, object value)
+    {
+        double newChip = (double)value;
+        if (isFirstShow == false)
+        {
+            UpdateChip(newChip);
+        }
+        else
+        {
+            isFirstShow = false;
+            SetCurrentChip(newChip);
+        }
+    }
+
+
+    private IEnumerator UpdateTextChip(double lastChip, double targetChip, TextMeshProUGUI textChip)
+    {
+        int countChange = 20;
+        int tmpChip = (int)((targetChip - lastChip) / (double)countChange);
+        double tmpCurChip = lastChip;
+
+        while (countChange > 0)
+        {
+            tmpCurChip += tmpChip;
+            textChip.text = TextUtils.FormatChips(tmpCurChip);
+            countChange--;
+
+            yield return new WaitForEndOfFrame();
+        }
+        textChip.text = TextUtils.FormatChips(targetChip);
+        currentChip = targetChip;
+    }
+
+    public void UpdateChip(double lastChip, double targetChip)
+    {
+        if (textCurrentChip != null)
+        {
+            StartCoroutine(UpdateTextChip(lastChip, targetChip, textCurrentChip));
+        }
+
+    }
+
+    public void UpdateChip(double targetChip)
+    {
+        UpdateChip(currentChip, targetChip);
+    }
+
+    public void SetCurrentChip(double chip)
+    {
+        textCurrentChip.text = TextUtils.FormatChips(chip);
+        currentChip = chip;
+    }
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class PreloadDataScript : MonoBehaviour
+{
+    public Slider loadingBar;
+    public float loadingPercent;
+    public GameObject popNoticePrefab;
+
+    private void Start()
+    {
+        loadingPercent = 0f;
+        SetDefaultSound();
+    }
+
+    private void Update()
+    {
+        if (loadingPercent > 0)
+            loadingBar.value = loadingPercent;
+    }
+
+    public void ShowErrorConnectionPopup()
+    {
+
+    }
+
+    /// <summary>
+    /// thiết lập âm thanh mặc định là on
+    /// </summary>
+    private void SetDefaultSound()
+    {
+        if (PlayerPrefs.GetInt("CGame.Music", -1) == -1)
+            PlayerPrefs.SetInt("CGame.Music", ConstantData.SWITCH_ON);
+
+        if (PlayerPrefs.GetInt("CGame.Music", 1) == ConstantData.SWITCH_ON)
+            LocalDataManager.Instance.HasSound = true;
+        else
+            LocalDataManager.Instance.HasSound = false;
+    }
+}

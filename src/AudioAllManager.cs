@@ -33,7 +33,7 @@ public class AudioAllManager : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-		
+        isAudioOn = LocalDataManager.Instance.HasSound;
 	}
 	
 	// Update is called once per frame

@@ -22,7 +22,9 @@ public class PreloadDataScript : MonoBehaviour
 
     public void ShowErrorConnectionPopup()
     {
-
+        GameObject popupNotice = Instantiate(popNoticePrefab);
+        popupNotice.GetComponent<PopupNoticeScript>().SetTitle(LanguageHelper.GetText(LanguageHelper.NOTICE, "Notice"));
+        popupNotice.GetComponent<PopupNoticeScript>().SetMessage(LanguageHelper.GetText("connection_error", "Cannot connect to the server. Please try again later."));
     }
 
     /// <summary>

@@ -213,7 +213,7 @@ public class PreloadHandleEvents : MonoBehaviour
                             for (int j = 0; j < pmArr.Size(); j++) {
                                 ISFSObject itemObj = pmArr.GetSFSObject(j);
                                 BomMauItemEntity bomMauItem = BomMauItemEntity.Create(itemObj);
-								if (LocalDataManager.Instance.ConfigBM.ContainsKey(id) && LocalDataManager.Instance.ConfigBM[id].Contains(bomMauItem.amount)) {
+								if (LocalDataManager.Instance.ConfigBM.ContainsKey(id) && LocalDataManager.Instance.ConfigBM[id].Contains((long)bomMauItem.amount)) {
 									LocalDataManager.Instance.AddBomMauChanelInfoData(id ,bomMauItem);
 								}
                             }
@@ -355,6 +355,9 @@ public class PreloadHandleEvents : MonoBehaviour
         }
         
         yield return new WaitUntil(() => isFinishGetChanel == true);
+        BomMauChanelInfo storeChanel;
+        LocalDataManager.Instance.BomMauChanelInfos.TryGetValue(0, out storeChanel);
+        IAPManager.Instance.InitializePurchasing(storeChanel == null ? null : storeChanel.BomMauItems.ConvertAll(item => item.itemidAndroid));
     }
 
     IEnumerator OnLoadBMConfig()

@@ -83,8 +83,8 @@ public class ServerConnection : MonoBehaviour
         sfs = new SmartFox();
         sfs.ThreadSafeMode = true;
         ConfigData info = new ConfigData();
-        info.Host = "203.0.113.149";
-        info.Port = 9933;
+        info.Host = Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "203.0.113.149";
+        info.Port = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "9933");
         info.Zone = "ProjectG";
 
         sfs.AddEventListener(SFSEvent.CONNECTION, OnConnection);

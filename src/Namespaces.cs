@@ -1,0 +1,8 @@
+// Namespaces the scripts name only in using directives.
+namespace AssemblyCSharp
+{
+}
+
+namespace drasaria.data
+{
+}

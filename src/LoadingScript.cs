@@ -24,7 +24,7 @@ public class LoadingScript : MonoBehaviour {
 	}
 
 	void Update () {
-        if (!isRepeatForever)
+        if (!isRepeatForever && loadingPanel.activeSelf)
         {
             timeOut -= Time.deltaTime;
             if (timeOut < 0)
@@ -36,6 +36,7 @@ public class LoadingScript : MonoBehaviour {
     }
 
     public void ShowLoading(bool isShow) {
+        timeOut = 30;
         loadingPanel.SetActive(isShow);
         transform.SetAsLastSibling();
     }

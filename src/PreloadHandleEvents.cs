@@ -312,7 +312,7 @@ public class PreloadHandleEvents : MonoBehaviour
                 sfs));
         }
 
-        yield return new WaitUntil(() => isHasResponseTopvip == true);
+        yield return new WaitUntil(() => isHasResponseTopvip || LocalDataManager.Instance.TopVipItems.Count > 0);
     }
 
     IEnumerator OnLoadGame()

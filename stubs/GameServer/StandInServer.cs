@@ -91,6 +91,15 @@ namespace GameServer
             }
         }
 
+        // Sends the player (when online) these user variables as changed, as after a server-side change.
+        public void SendVars(string name, params string[] changed)
+        {
+            lock (gate)
+            {
+                UpdateVars(players.Find(p => p.Name == name), changed);
+            }
+        }
+
         public void Dispose()
         {
             tcpListener?.Stop();

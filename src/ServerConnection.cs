@@ -421,6 +421,7 @@ public class ServerConnection : MonoBehaviour
             string jsonRes = www.downloadHandler.text;
             PlayerPrefs.SetString("CGame.LoginSession", string.Empty);
             PlayerPrefs.SetString("CGame.LoginName", string.Empty);
+            LocalDataManager.Instance.ResetLocalData();
 
             SceneManager.LoadScene("LoginScene");
         }

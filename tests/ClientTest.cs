@@ -27,6 +27,8 @@ public abstract class ClientTest : IDisposable
 
     public virtual void Dispose()
     {
+        // The store controller is static: no test's purchases may reach the next one.
+        IAPManager.Instance.OnInitialized(null, null);
         EngineHost.Reset();
         Server.Dispose();
     }

@@ -2,9 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using GameServer;
 using TMPro;
 using UnityEngine;
@@ -50,8 +50,6 @@ public class LobbyTests : ClientTest
     [InlineData(0, false)]
     public void PreloadMovesTheBarThroughEveryStepIntoTheLobby(int music, bool sound)
     {
-        FieldInfo store = typeof(IAPManager).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static);
-        store.SetValue(null, null);
         if (music >= 0)
         {
             PlayerPrefs.SetInt(ConstantData.KEY_MUSIC, music);
@@ -71,7 +69,7 @@ public class LobbyTests : ClientTest
         Assert.Equal(new float[] { 0, 20, 40, 60, 80, 100 }, seen);
         Assert.Equal((sound, sound ? 1 : 0), (LocalDataManager.Instance.HasSound, PlayerPrefs.GetInt(ConstantData.KEY_MUSIC)));
         Assert.True(IAPManager.Instance.IsInitialized());
-        Assert.True(((IStoreController)store.GetValue(null)).products.WithID("chips_pack_1").availableToPurchase);
+        Assert.True(((IStoreController)typeof(IAPManager).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).products.WithID("chips_pack_1").availableToPurchase);
     }
 
     [Fact]

@@ -21,12 +21,6 @@ public class ShopTests : ClientTest, IStoreController, IExtensionProvider
         IAPManager.Instance.ProcessPurchase(new PurchaseEventArgs(new Product(product.definition, true, receipt, "GPA.1")));
     }
 
-    public override void Dispose()
-    {
-        IAPManager.Instance.OnInitialized(null, null);
-        base.Dispose();
-    }
-
     static Transform Content(string panel, string name) => EngineHost.Find(panel).transform.FindDeepChild(name);
 
     static BMItemScript[] Items(string panel) => Content(panel, "ItemsContentPanel").Cast<Transform>().Select(t => t.GetComponent<BMItemScript>()).ToArray();

@@ -55,9 +55,9 @@ public class StartTests : ClientTest
     }
 
     [Fact]
-    public void PongsKeepTheConnectionAndWithoutThemTheClientGoesToAwakeScene()
+    public void PongsKeepTheConnectionAndWithoutThemTheClientGoesToAwakeSceneAndSignsInAgain()
     {
-        ToLobby();
+        string name = ToLobby();
         var sfs = ServerConnection.Instance.sfs;
         int pongs = 0;
         sfs.AddEventListener(SFSEvent.PING_PONG, e => pongs++);
@@ -68,6 +68,8 @@ public class StartTests : ClientTest
         Server.AnswerPings = false;
         Assert.True(EngineHost.RunUntil(() => ActiveScene == LocalDataManager.SCENE_AWAKE, 31, 0.5f));
         Assert.NotSame(sfs, ServerConnection.Instance.sfs);
+        Server.AnswerPings = true;
+        Assert.True(Until(() => ActiveScene == LocalDataManager.SCENE_LOBBY && Server.FindPlayer(name).Online));
     }
 
     [Fact]

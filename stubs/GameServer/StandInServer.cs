@@ -336,7 +336,7 @@ namespace GameServer
 
         private static SFSObject RoomObject(RoomState r)
         {
-            SFSObject vars = r.IsGame ? Obj("moneyReq", r.Bet, "money", r.Bet, "maxUser", r.MaxUsers, "isFast", false, "gameState", "WAIT_USER") : new SFSObject();
+            SFSObject vars = r.IsGame ? Obj("moneyReq", r.Bet) : new SFSObject();
             return Obj("id", r.Id, "name", r.Name, "groupId", r.GroupId, "isGame", r.IsGame, "maxUsers", r.MaxUsers, "users", r.Users.Count, "vars", vars);
         }
 

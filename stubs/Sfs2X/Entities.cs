@@ -25,7 +25,6 @@ namespace Sfs2X.Entities
 
         public UserVariable GetVariable(string name) => variables.TryGetValue(name, out UserVariable v) ? v : null;
         public bool ContainsVariable(string name) => variables.ContainsKey(name);
-        public List<UserVariable> GetVariables() => new List<UserVariable>(variables.Values);
 
         // Sets each variable in vars; a null value removes it.
         internal void SetVariables(ISFSObject vars)
@@ -62,11 +61,9 @@ namespace Sfs2X.Entities
         public string GroupId { get; private set; }
         public bool IsGame { get; private set; }
         public int MaxUsers { get; private set; }
-        public int UserCount { get; private set; }
 
         public RoomVariable GetVariable(string name) => variables.TryGetValue(name, out RoomVariable v) ? v : null;
         public bool ContainsVariable(string name) => variables.ContainsKey(name);
-        public List<RoomVariable> GetVariables() => new List<RoomVariable>(variables.Values);
 
         internal static Room FromWire(ISFSObject o)
         {
@@ -76,8 +73,7 @@ namespace Sfs2X.Entities
                 Name = o.GetUtfString("name"),
                 GroupId = o.GetUtfString("groupId"),
                 IsGame = o.GetBool("isGame"),
-                MaxUsers = o.GetInt("maxUsers"),
-                UserCount = o.GetInt("users")
+                MaxUsers = o.GetInt("maxUsers")
             };
             SFSObject vars = (SFSObject)o.GetSFSObject("vars");
             foreach (string key in vars?.GetKeys() ?? new string[0])
@@ -97,10 +93,6 @@ namespace Sfs2X.Entities.Invitation
     // A room invitation from another user; Params is what the inviter sent along.
     public class SFSInvitation
     {
-        public int Id { get; internal set; }
-        public User Inviter { get; internal set; }
-        public User Invitee { get; internal set; }
-        public int SecondsForAnswer { get; internal set; }
         public ISFSObject Params { get; internal set; }
     }
 }

@@ -41,13 +41,9 @@ namespace Sfs2X.Entities.Data
     public interface ISFSArray
     {
         int Size();
-        void AddBool(bool val);
         void AddInt(int val);
-        void AddLong(long val);
-        void AddDouble(double val);
         void AddUtfString(string val);
         void AddSFSObject(ISFSObject val);
-        void AddSFSArray(ISFSArray val);
         object GetElementAt(int index);
         bool GetBool(int index);
         int GetInt(int index);
@@ -114,13 +110,9 @@ namespace Sfs2X.Entities.Data
         public int Size() => data.Count;
         internal void AddRaw(object val) => data.Add(val);
 
-        public void AddBool(bool val) => data.Add(val);
         public void AddInt(int val) => data.Add(val);
-        public void AddLong(long val) => data.Add(val);
-        public void AddDouble(double val) => data.Add(val);
         public void AddUtfString(string val) => data.Add(val);
         public void AddSFSObject(ISFSObject val) => data.Add(val);
-        public void AddSFSArray(ISFSArray val) => data.Add(val);
 
         public object GetElementAt(int index) => data[index];
         public bool GetBool(int index) => Get<bool>(index);

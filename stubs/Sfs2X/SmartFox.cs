@@ -83,17 +83,6 @@ namespace Sfs2X
             }
         }
 
-        public void RemoveEventListener(string eventType, EventListenerDelegate listener)
-        {
-            lock (listeners)
-            {
-                if (listeners.TryGetValue(eventType, out List<EventListenerDelegate> list))
-                {
-                    list.Remove(listener);
-                }
-            }
-        }
-
         public void RemoveAllEventListeners()
         {
             lock (listeners)
@@ -351,14 +340,7 @@ namespace Sfs2X
                     HandleUserVariables(msg);
                     break;
                 case "invitation":
-                    SFSInvitation invitation = new SFSInvitation
-                    {
-                        Id = msg.GetInt("id"),
-                        Inviter = User.FromWire(msg.GetSFSObject("inviter"), false),
-                        Invitee = MySelf,
-                        SecondsForAnswer = msg.GetInt("secs"),
-                        Params = msg.GetSFSObject("p")
-                    };
+                    SFSInvitation invitation = new SFSInvitation { Params = msg.GetSFSObject("p") };
                     Dispatch(SFSEvent.INVITATION, "invitation", invitation);
                     break;
                 case "pong":

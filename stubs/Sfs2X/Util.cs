@@ -7,7 +7,6 @@ namespace Sfs2X.Util
         public string Host { get; set; } = "127.0.0.1";
         public int Port { get; set; } = 9933;
         public string Zone { get; set; } = "";
-        public bool Debug { get; set; }
     }
 
     public static class ClientDisconnectionReason
@@ -21,9 +20,5 @@ namespace Sfs2X.Logging
 {
     public enum LogLevel
     {
-        DEBUG = 100,
-        INFO = 200,
-        WARN = 300,
-        ERROR = 400
     }
 }

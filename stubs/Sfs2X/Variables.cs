@@ -23,7 +23,6 @@ namespace Sfs2X.Entities.Variables
         public int GetIntValue() => (int)Value;
         public double GetDoubleValue() => (double)Value;
         public string GetStringValue() => (string)Value;
-        public ISFSObject GetSFSObjectValue() => (ISFSObject)Value;
     }
 
     public class UserVariable : Variable

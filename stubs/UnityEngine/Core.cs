@@ -314,8 +314,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => Engine.Stop(c => c == routine);
 
         public void StopCoroutine(string methodName) => Engine.Stop(c => c.owner == this && c.method == methodName);
-
-        public void StopAllCoroutines() => Engine.Stop(c => c.owner == this);
     }
 
     public class YieldInstruction

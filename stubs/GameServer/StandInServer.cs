@@ -36,7 +36,6 @@ namespace GameServer
         private int nextPlayerId = 1000001;
         private int nextRoomId = 1;
         private int nextMailId = 1;
-        private int nextInvitationId = 1;
 
         public bool AnswerPings { get; set; } = true;
         public int TcpPort { get; private set; }
@@ -311,8 +310,7 @@ namespace GameServer
                     && (u is int id ? x.Player.Id == id : string.Equals(x.Player.Name, u as string, StringComparison.OrdinalIgnoreCase)));
                 if (to != null)
                 {
-                    Send(to, Obj("c", "invitation", "id", nextInvitationId++, "inviter", UserObject(from.Player), "p", p,
-                        "secs", (int)config["invitationSeconds"]));
+                    Send(to, Obj("c", "invitation", "p", p));
                 }
             }
         }
@@ -337,7 +335,7 @@ namespace GameServer
         private static SFSObject RoomObject(RoomState r)
         {
             SFSObject vars = r.IsGame ? Obj("moneyReq", r.Bet) : new SFSObject();
-            return Obj("id", r.Id, "name", r.Name, "groupId", r.GroupId, "isGame", r.IsGame, "maxUsers", r.MaxUsers, "users", r.Users.Count, "vars", vars);
+            return Obj("id", r.Id, "name", r.Name, "groupId", r.GroupId, "isGame", r.IsGame, "maxUsers", r.MaxUsers, "vars", vars);
         }
 
         // An SFSObject from key, value pairs; each value keeps the type it has here.

@@ -1,7 +1,7 @@
 // A working replacement for the game server's client API, own code.
 // Users, rooms and invitations as the client knows them, read from the server's messages:
-// user {id, name, vars}, room {id, name, groupId, isGame, maxUsers, users, vars},
-// invitation {id, inviter, p, secs}; vars is an SFSObject of variable name -> typed value.
+// user {id, name, vars}, room {id, name, groupId, isGame, maxUsers, vars},
+// invitation {p}; vars is an SFSObject of variable name -> typed value.
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;

@@ -15,12 +15,11 @@
 //   "ext" {cmd, p, r optional} -> EXTENSION_RESPONSE {cmd, params (SFSObject), room (if r)}
 //   "uvars" {user, changed (SFSArray of utf)} -> the user's variables set (MySelf when the id
 //     matches), USER_VARIABLES_UPDATE {user (User), changedVars (List<string>)}
-//   "invitation" {id (int), inviter (user object), p (SFSObject), secs (int)}
+//   "invitation" {p (SFSObject)}
 //     -> INVITATION {invitation (SFSInvitation)}
 //   "pong" -> PING_PONG {lagValue (int ms, mean round trip of the last pings)}
 // User object: {id (int), name (utf), vars (SFSObject: variable name -> typed value)}.
-// Room object: {id (int), name, groupId (utf), isGame (bool), maxUsers (int), users (int count),
-//   vars (SFSObject)}.
+// Room object: {id (int), name, groupId (utf), isGame (bool), maxUsers (int), vars (SFSObject)}.
 // Connect: CONNECTION {success (bool), errorMessage (on failure)}. The server closing the socket
 // -> CONNECTION_LOST {reason: "unknown"}; Disconnect() -> CONNECTION_LOST {reason: "manual"}.
 // With ThreadSafeMode true, events wait until ProcessEvents() on the caller's thread; otherwise

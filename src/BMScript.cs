@@ -176,6 +176,7 @@ public class BMScript : MonoBehaviour
                 string tranId = www.downloadHandler.text;
                 IAPManager.Instance.PurchaseItem(itemId, tranId);
             }
+            www.Dispose();
         }
     }
 

@@ -27,7 +27,7 @@ public class BMWVController : MonoBehaviour
     }
     void OnDisable()
     {
-        SceneManager.activeSceneChanged += ChangedActiveScene;
+        SceneManager.activeSceneChanged -= ChangedActiveScene;
     }
     void ChangedActiveScene(Scene current, Scene next)
     {
@@ -59,14 +59,18 @@ public class BMWVController : MonoBehaviour
 
     IEnumerator Init()
     {
-        gameObject.AddComponent<WebViewObject>();
-        wvObject = gameObject.GetComponent<WebViewObject>();
-        // On an HTTP error the page is asked to report its user agent back through Unity.call.
-        // Other messages and errors are ignored.
-        wvObject.Init((msg) => { }, enableWKWebView: true, ua: "", err: (msg) => { }, httpErr: (msg) =>
+        // The web view is added and initialized once; a later show only places and hides it again.
+        if (wvObject == null)
         {
-            wvObject.EvaluateJS("Unity.call('ua=' + navigator.userAgent)");
-        }, transparent: true);
+            gameObject.AddComponent<WebViewObject>();
+            wvObject = gameObject.GetComponent<WebViewObject>();
+            // On an HTTP error the page is asked to report its user agent back through Unity.call.
+            // Other messages and errors are ignored.
+            wvObject.Init((msg) => { }, enableWKWebView: true, ua: "", err: (msg) => { }, httpErr: (msg) =>
+            {
+                wvObject.EvaluateJS("Unity.call('ua=' + navigator.userAgent)");
+            }, transparent: true);
+        }
 
         // The close button's distance from the right and top screen edges is used as the margin on
         // all four sides. For example, on a 1080x1920 screen with the button at (1000, 1800), the
@@ -94,6 +98,7 @@ public class BMWVController : MonoBehaviour
             wvObject.SetVisibility(true);
             eventShowWV.Invoke();
         }
+        www.Dispose();
     }
 
     IEnumerator LoadUrl(string bommauUrl)
@@ -124,11 +129,13 @@ public class BMWVController : MonoBehaviour
                     var www = new WWW(src);
                     yield return www;
                     result = www.bytes;
+                    www.Dispose();
                 }
                 else
                 {
                     result = File.ReadAllBytes(src);
                 }
+                Directory.CreateDirectory(Path.GetDirectoryName(dst));
                 File.WriteAllBytes(dst, result);
                 if (ext == ".html")
                 {

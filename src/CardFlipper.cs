@@ -9,6 +9,7 @@ public class CardFlipper : MonoBehaviour
 {
     SpriteRenderer spriteRenderer;
     CardModel cardModel;
+    Coroutine flip;
 
     public AnimationCurve animationCurve;
     public float duration = 0.5f;
@@ -21,8 +22,11 @@ public class CardFlipper : MonoBehaviour
 
     public void FlipCard(Sprite startImage, Sprite endImage, int cardIndex)
     {
-        StopCoroutine(Flip(startImage, endImage, cardIndex));
-        StartCoroutine(Flip(startImage, endImage, cardIndex));
+        if (flip != null)
+        {
+            StopCoroutine(flip);
+        }
+        flip = StartCoroutine(Flip(startImage, endImage, cardIndex));
     }
 
     IEnumerator Flip(Sprite startImage, Sprite endImage, int cardIndex)

@@ -237,6 +237,10 @@ public class ListRoomController : MonoBehaviour {
         {
             SceneLoader.LoadScene("LobbyScene");
         }
+        else
+        {
+            ShowLoading(false);
+        }
     }
 
     private void OnExtRoomQuickPlay(SFSObject dataObject)

@@ -45,6 +45,11 @@ public class ListRoomLevelManager : MonoBehaviour {
 
 	private void onSetByLevel(Dictionary<long, GameObject> mapMoneyWithItem, GameObject scrollView, List<QuickPlayInfoEntity> listQuickPlayInfo){
 		Transform content = scrollView.transform.GetChild(0);
+        // A bet that this update no longer lists stays hidden.
+        foreach (GameObject old in mapMoneyWithItem.Values)
+        {
+            old.SetActive(false);
+        }
 
         foreach (QuickPlayInfoEntity quickPlayInfo in listQuickPlayInfo)
         {
@@ -59,6 +64,7 @@ public class ListRoomLevelManager : MonoBehaviour {
                 mapMoneyWithItem.Add(quickPlayInfo.moneyReq, item);
             }
 
+            item.SetActive(true);
             ItemQuickPlayController itemController = item.GetComponent<ItemQuickPlayController>();
             itemController.onSetInfoQuickPlay(quickPlayInfo);
         }

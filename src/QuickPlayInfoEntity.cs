@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using AssemblyCSharp;
 using Sfs2X.Entities.Data;
 
-public class QuickPlayInfoEntity : MonoBehaviour {
+public class QuickPlayInfoEntity {
 	public int type;
 	public int totalUser ;
 	public long moneyReq;

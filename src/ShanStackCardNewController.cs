@@ -104,8 +104,8 @@ public class ShanStackCardNewController : MonoBehaviour
 
         int state = animator.GetInteger("state");
 
-        // State 1 goes to 7 and card 1 stops taking touches; state 9 goes to 10; any other state
-        // is left as it is.
+        // State 1 goes to 7 and card 1 stops taking touches; state 9 goes to 10 and card 2 stops
+        // taking touches; any other state is left as it is.
         if (state == 1)
         {
             animator.SetInteger("state", 7);
@@ -115,6 +115,7 @@ public class ShanStackCardNewController : MonoBehaviour
         {
 
             animator.SetInteger("state", 10);
+            boxColliderCard2.enabled = false;
 
         }
 

@@ -85,6 +85,11 @@ public class RoomTests : ClientTest
         Assert.True(Until(() => EngineHost.Find("PopupNotice(Clone)") != null));
         Assert.Equal("All tables with this bet are full", Find<PopupNoticeScript>("PopupNotice(Clone)").textMessage.text);
         Assert.False(EngineHost.Find("LoadingPanel").activeSelf);
+        config["group"] = "other";
+        Tap("ButtonBack");
+        Assert.True(Until(() => !EngineHost.Find("LoadingPanel").activeSelf, 5f));
+        Assert.Equal(LocalDataManager.SCENE_LIST_ROOM, ActiveScene);
+        config["group"] = "shankoemee";
         Tap("ButtonBack");
         Assert.True(Until(() => ActiveScene == LocalDataManager.SCENE_LOBBY));
     }

@@ -1,5 +1,10 @@
-// Job 13: the shop from the bottom bar: channel tabs, packages, store purchases (unpaid and, with the test's own store, paid) and web top-up.
+// Job 13: the shop from the bottom bar: channel tabs, packages, store purchases (unpaid and, with the test's own store, paid) and web top-up
+// (remote, or a local page copied to persistent storage).
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json;
 using TMPro;
 using UnityEngine;
@@ -63,6 +68,20 @@ public class ShopTests : ClientTest, IStoreController, IExtensionProvider
         Assert.True(Until(() => view.Visible));
         Assert.StartsWith(Server.WebBase + "/bommau/init?cate=wave&uid=" + uid + "&price=1000&chip=55000&version=", view.Url);
         Assert.Contains("GET /", Server.WebRequests);
+        BMWVController panel = EngineHost.Find("PanelWV").GetComponent<BMWVController>();
+        panel.OnPanelShow();
+        var components = (List<Component>)typeof(GameObject).GetField("components", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel.gameObject);
+        Assert.Single(components.OfType<WebViewObject>());
+        string folder = "page" + Guid.NewGuid().ToString("N");
+        Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, folder));
+        foreach (string ext in new[] { ".jpg", ".js", ".html" })
+        {
+            File.WriteAllText(Path.Combine(Application.streamingAssetsPath, folder, "index" + ext), ext);
+        }
+        panel.ShowWV(folder + "/index.html");
+        Assert.True(Until(() => view.Visible && view.Url.StartsWith("file://")));
+        Assert.Equal("file://" + Path.Combine(Application.persistentDataPath, folder, "index.html"), view.Url);
+        Assert.Equal(".js", File.ReadAllText(Path.Combine(Application.persistentDataPath, folder, "index.js")));
     }
 
     [Theory]

@@ -112,7 +112,7 @@ public class TableTests : ClientTest
 
     [Theory]
     [InlineData("onShowCardLast", 1, 7, false, false)]
-    [InlineData("onShowCardLast", 9, 10, false, true)]
+    [InlineData("onShowCardLast", 9, 10, false, false)]
     [InlineData("onShowCardLast", 3, 3, false, false)]
     [InlineData("onShow2Card", 0, 1, true, false)]
     [InlineData("onXoeAndLatOneMoreCard", 8, 2, false, false)]

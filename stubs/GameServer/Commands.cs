@@ -330,9 +330,15 @@ namespace GameServer
 
         private void Subscribe(Session s, string cmd, ISFSObject p, bool on)
         {
+            string group = p.GetUtfString("groupId") ?? lobby.GroupId;
+            if (group != (string)config["group"])
+            {
+                Fail(s, cmd, 1, "Unknown group " + group);
+                return;
+            }
             s.Subscribed = on;
             SendRooms(s, rooms.Values);
-            Ok(s, cmd, Obj("groupId", p.GetUtfString("groupId") ?? lobby.GroupId));
+            Ok(s, cmd, Obj("groupId", group));
         }
 
         // Players in the lobby who could sit at a table of this bet.

@@ -37,7 +37,7 @@ namespace UnityEngine.Networking
         public bool isDone => request.isDone;
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient Http = new HttpClient();
         Task<(long code, byte[] body, string error)> sending;
@@ -108,6 +108,11 @@ namespace UnityEngine.Networking
             return new UnityWebRequestAsyncOperation { request = this };
         }
 
+        // Nothing native is held here: the reply is already taken over.
+        public void Dispose()
+        {
+        }
+
         static string Rebase(string url)
         {
             string webBase = Environment.GetEnvironmentVariable("CLIENT_WEB_BASE");
@@ -123,7 +128,7 @@ namespace UnityEngine.Networking
 namespace UnityEngine
 {
     // Yielded, it waits until the download is done.
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly UnityWebRequest request;
 
@@ -136,6 +141,8 @@ namespace UnityEngine
         public override bool keepWaiting => !request.isDone;
 
         public byte[] bytes => request.downloadHandler.data;
+
+        public void Dispose() => request.Dispose();
 
         public Texture2D texture
         {

@@ -8,8 +8,12 @@ public class BottomBarScript : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        RegisterGUIEvent();
         InitBottomBar();
+    }
+
+    void OnEnable()
+    {
+        RegisterGUIEvent();
     }
 
     private void InitBottomBar()

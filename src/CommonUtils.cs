@@ -57,6 +57,8 @@ public class CommonUtils : MonoBehaviour {
 			AndroidJavaClass activityClass = new AndroidJavaClass ("java.util.Locale");
 			AndroidJavaObject curLocale = activityClass.CallStatic<AndroidJavaObject>("getDefault");
 			result = curLocale.Call<string> ("getLanguage");
+			curLocale.Dispose();
+			activityClass.Dispose();
 			return result;
         } catch (Exception) {
 			return result;

@@ -16,8 +16,12 @@ public class DailyLoginScript : MonoBehaviour
     void Start()
     {
         mapDailyLogin = new Dictionary<int, DailyGiftEntity>();
-        RegisterGUIEvent();
         ServerConnection.Instance.GetDailyLoginInfo();
+    }
+
+    private void OnEnable()
+    {
+        RegisterGUIEvent();
     }
 
     private void OnDisable()

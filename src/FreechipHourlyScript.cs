@@ -22,8 +22,12 @@ public class FreechipHourlyScript : MonoBehaviour {
 		leftTime = 0;
 		isCountDown = false;
         textCountDown.GetComponent<Text>().text = "00:00:00";
-        RegisterGUIEvent();
         ServerConnection.Instance.GetHourlyFreechipInfo();
+    }
+
+    void OnEnable()
+    {
+        RegisterGUIEvent();
     }
 
     void RegisterGUIEvent()

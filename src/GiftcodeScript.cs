@@ -6,7 +6,7 @@ public class GiftcodeScript : MonoBehaviour {
 
     public InputField inputField;
 
-    void Start() {
+    void OnEnable() {
         GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_GIFTCODE_RECEIVED, OnGUIEventNotify);
     }
 

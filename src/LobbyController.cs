@@ -111,7 +111,11 @@ public class LobbyController : MonoBehaviour
     {
         WWW www = new WWW(url);
         yield return www;
-        image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+        if (string.IsNullOrEmpty(www.error))
+        {
+            image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+        }
+        www.Dispose();
     }
 
     IEnumerator HandleKM()

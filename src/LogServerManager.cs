@@ -44,5 +44,6 @@ public class LogServerManager : MonoBehaviour
         {
             Debug.Log("login log error:" + www.error);
         }
+        www.Dispose();
     }
 }

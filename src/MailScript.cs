@@ -30,9 +30,13 @@ public class MailScript : MonoBehaviour
     void Start()
     {
         onInitMail();
+        ServerConnection.Instance.GetMail();
+    }
+
+    void OnEnable()
+    {
         GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_REVEIVED_LIST_MAIL, OnGUINotify);
         GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_REVEIVED_MONEY_MAIL, OnGUINotify);
-        ServerConnection.Instance.GetMail();
     }
 
     void OnDisable()
@@ -84,7 +88,7 @@ public class MailScript : MonoBehaviour
 
     public void SetData(List<MailEntity> listMailEntity)
     {
-        Debug.Log("Set Data, lisMailEntity: " + listMailEntity.Count);
+        Debug.Log("Set Data, lisMailEntity: " + listMailEntity?.Count);
 
         //remove old item
         foreach (Transform child in transformListMail)

@@ -9,10 +9,15 @@ public class MoneyBarScript : MonoBehaviour
     public TextMeshProUGUI textCurrentChip;
     private double currentChip;
     private bool isFirstShow = true;
+    private Coroutine countUp;
+
+    private void OnEnable()
+    {
+        GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_MONEY, OnUpdateMoney);
+    }
 
     public void Start()
     {
-        GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_MONEY, OnUpdateMoney);
         if (LocalDataManager.Instance.UserProfile != null)
             GUIManager.Instance.NotifyGUIEvent(GUIEvent.GUI_USER_VARIABLE_UPDATE_MONEY, LocalDataManager.Instance.UserProfile.money);
     }
@@ -47,6 +52,7 @@ public class MoneyBarScript : MonoBehaviour
         {
             tmpCurChip += tmpChip;
             textChip.text = TextUtils.FormatChips(tmpCurChip);
+            currentChip = tmpCurChip;
             countChange--;
 
             yield return new WaitForEndOfFrame();
@@ -59,7 +65,12 @@ public class MoneyBarScript : MonoBehaviour
     {
         if (textCurrentChip != null)
         {
-            StartCoroutine(UpdateTextChip(lastChip, targetChip, textCurrentChip));
+            // A newer balance takes over from the count-up under way, from the amount shown.
+            if (countUp != null)
+            {
+                StopCoroutine(countUp);
+            }
+            countUp = StartCoroutine(UpdateTextChip(lastChip, targetChip, textCurrentChip));
         }
 
     }

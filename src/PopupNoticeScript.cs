@@ -37,7 +37,7 @@ public class PopupNoticeScript : MonoBehaviour
 
     public void SetTitle(string title)
     {
-        if (textMessage != null && !string.IsNullOrEmpty(title))
+        if (textTitle != null && !string.IsNullOrEmpty(title))
         {
             textTitle.text = title;
         }

@@ -168,6 +168,10 @@ public class PreloadHandleEvents : MonoBehaviour
             LocalDataManager.Instance.IsShowChangeName = false;
             LocalDataManager.Instance.IsShowKM = false;
         }
+        else
+        {
+            GetComponent<PreloadDataScript>().ShowErrorConnectionPopup();
+        }
     }
 
     private void OnExtGetBMItems(SFSObject dataObject) {
@@ -244,6 +248,10 @@ public class PreloadHandleEvents : MonoBehaviour
                     }
                 }
             }
+        }
+        if (LocalDataManager.Instance.Games.Count == 0)
+        {
+            GetComponent<PreloadDataScript>().ShowErrorConnectionPopup();
         }
     }
 
@@ -388,7 +396,7 @@ public class PreloadHandleEvents : MonoBehaviour
                 }
             }
         }
-        
+        www.Dispose();
     }
 
     IEnumerator OnLoadBMSprite()
@@ -410,6 +418,7 @@ public class PreloadHandleEvents : MonoBehaviour
             string defaultConfig = www.downloadHandler.text;
             LocalDataManager.Instance.UserConfig = JsonUtility.FromJson<UserConfigEntity>(defaultConfig);
         }
+        www.Dispose();
         yield return new WaitUntil(() => LocalDataManager.Instance.UserConfig != null);
     }
 

@@ -42,7 +42,7 @@ public class ProfileScript : MonoBehaviour {
     }
 
     // Use this for initialization
-    void Start()
+    void OnEnable()
     {
         GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_AVT, UpdateUserAvatar);
         GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_NAME, UpdateUserName);

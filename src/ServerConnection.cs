@@ -80,6 +80,11 @@ public class ServerConnection : MonoBehaviour
     // --------------------------------------------
     public void CreateConnect()
     {
+        // The ping timeout belongs to the connection before this one.
+        if (countDownEnumerator != null)
+        {
+            StopCoroutine(countDownEnumerator);
+        }
         sfs = new SmartFox();
         sfs.ThreadSafeMode = true;
         ConfigData info = new ConfigData();
@@ -425,6 +430,7 @@ public class ServerConnection : MonoBehaviour
 
             SceneManager.LoadScene("LoginScene");
         }
+        www.Dispose();
     }
 
     IEnumerator CountDownTimeout()

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using System.Net;
 using System.Net.Sockets;
 using GameServer;
@@ -35,6 +36,13 @@ public class LobbyTests : ClientTest
 
     static void Tap(string name, GameObject inside = null) =>
         (inside == null ? EngineHost.Find(name) : inside.transform.Find(name).gameObject).GetComponent<Button>().onClick.Invoke();
+
+    // A panel hidden and shown again, as a popup may be.
+    static void Reenable(GameObject panel)
+    {
+        panel.SetActive(false);
+        panel.SetActive(true);
+    }
 
     LobbyPanels Open(string login = "", Action<PlayerState> arrange = null)
     {
@@ -72,13 +80,22 @@ public class LobbyTests : ClientTest
         Assert.True(((IStoreController)typeof(IAPManager).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).products.WithID("chips_pack_1").availableToPurchase);
     }
 
-    [Fact]
-    public void PreloadWithoutTheWebConfigShowsTheConnectionNotice()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void PreloadWithoutTheWebConfigOrAGameListShowsTheConnectionNotice(bool noWeb)
     {
-        TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
-        closed.Start();
-        Environment.SetEnvironmentVariable("CLIENT_WEB_BASE", "http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port);
-        closed.Stop();
+        if (noWeb)
+        {
+            TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            Environment.SetEnvironmentVariable("CLIENT_WEB_BASE", "http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port);
+            closed.Stop();
+        }
+        else
+        {
+            ((JsonNode)typeof(StandInServer).GetField("config", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server))["games"] = new JsonArray();
+        }
         StartClient();
         Assert.True(Until(() => Notice != null));
         Assert.Equal(LocalDataManager.SCENE_PRELOAD, ActiveScene);
@@ -137,6 +154,7 @@ public class LobbyTests : ClientTest
         ToLobby();
         TextMeshProUGUI text = EngineHost.Find("TextCurrentChip").GetComponent<TextMeshProUGUI>();
         Assert.Equal(TextUtils.FormatChips(50000), text.text);
+        Reenable(EngineHost.Find("MoneyBar"));
         ServerConnection.Instance.ReceiveHourlyFreechip();
         List<string> seen = new List<string>();
         Assert.True(Until(() =>
@@ -159,6 +177,7 @@ public class LobbyTests : ClientTest
         }
         GameObject badge = EngineHost.Find("NotificationIconMail");
         Assert.True(Until(() => badge.activeSelf));
+        Reenable(EngineHost.Find("BottomBar"));
         ServerConnection.Instance.SendGetSafe(Me.Inbox[0].SafeId);
         Assert.True(Until(() => !badge.activeSelf));
     }
@@ -171,6 +190,7 @@ public class LobbyTests : ClientTest
         Assert.Equal((Me.Id.ToString(), Me.FullName), (p.Profile.pfUserIDTxt.GetComponent<Text>().text, p.Profile.pfUserNameTxt.GetComponent<Text>().text));
         Transform avatars = p.Profile.pfListAvtItemContent.transform;
         Assert.Equal(10, avatars.childCount);
+        Reenable(p.Profile.gameObject);
         avatars.GetChild(3).GetComponent<Button>().onClick.Invoke();
         p.SetAvatar.onClick.Invoke();
         Assert.True(Until(() => p.AvatarTop.sprite == CommonData.Instance.avatarSprites[3]));
@@ -238,6 +258,7 @@ public class LobbyTests : ClientTest
         Assert.Equal("System", p.Mail.fromUserDetail.text);
 
         Me.Inbox.Clear();
+        Reenable(p.Mail.gameObject);
         Tap("ButtonMail");
         Assert.True(Until(() => rows.childCount == 0));
         Assert.Equal(("", false), (p.Mail.fromUserDetail.text, p.MailReceive.gameObject.activeSelf));
@@ -259,6 +280,7 @@ public class LobbyTests : ClientTest
         Assert.Equal(("Day 7", TextUtils.FormatMoney(20000)), (days[6].textDay.text, days[6].textChip.text));
         Assert.Equal(new[] { true, true, true, false, false, false, false }, days.Select(d => d.imageChecked.activeSelf));
         Assert.Equal(new[] { false, false, false, true, false, false, false }, days.Select(d => d.highlight.activeSelf));
+        Reenable(p.Daily.gameObject);
         p.DailyReceive.onClick.Invoke();
         Assert.True(Until(() => !p.DailyReceive.gameObject.activeSelf && Profile.money == 55000));
         Assert.True(days[3].imageChecked.activeSelf);
@@ -277,6 +299,7 @@ public class LobbyTests : ClientTest
         Assert.False(p.HourlyReceive.interactable);
         Assert.True(Until(() => p.HourlyReceive.interactable && DateTime.Now > Me.NextHourly));
         Assert.Equal("00:00:00", clock.text);
+        Reenable(p.Hourly.gameObject);
         p.HourlyReceive.onClick.Invoke();
         Assert.True(Until(() => clock.text == "00:59:59"));
         Assert.Equal((52000d, false), (Profile.money, p.HourlyReceive.interactable));
@@ -292,6 +315,7 @@ public class LobbyTests : ClientTest
         Assert.Equal(("nope", 1), (p.Giftcode.inputField.text, Me.Inbox.Count));
         Assert.Null(Notice);
 
+        Reenable(p.Giftcode.gameObject);
         p.Giftcode.inputField.text = " welcome ";
         p.GiftSubmit.onClick.Invoke();
         Assert.True(Until(() => Notice != null && Profile.inboxNumber == 2));

@@ -83,6 +83,14 @@ public class StartTests : ClientTest
         Server.FindPlayer(name).Online = false;
         Server.DropAll();
         Assert.True(Until(() => ActiveScene == LocalDataManager.SCENE_LOBBY && Server.FindPlayer(name).Online));
+        EngineHost.Frame();
+        int pongs = 0;
+        ServerConnection.Instance.sfs.AddEventListener(SFSEvent.PING_PONG, e => pongs++);
+        Assert.True(Until(() => pongs > 0, 60));
+        Server.Dispose();
+        Assert.True(Until(() => ActiveScene == LocalDataManager.SCENE_LOGIN && Notice == "Cannot connect to the server. Please try again later."));
+        EngineHost.Run(31, 0.5f);
+        Assert.Equal(LocalDataManager.SCENE_LOGIN, ActiveScene);
     }
 
     [Fact]

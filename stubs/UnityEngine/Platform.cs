@@ -124,7 +124,7 @@ namespace UnityEngine
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, Options);
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className)
         {
@@ -134,6 +134,10 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) => throw new Exception("no Java bridge");
 
         public T CallStatic<T>(string methodName, params object[] args) => throw new Exception("no Java bridge");
+
+        public void Dispose()
+        {
+        }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

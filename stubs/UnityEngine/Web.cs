@@ -142,6 +142,8 @@ namespace UnityEngine
 
         public byte[] bytes => request.downloadHandler.data;
 
+        public string error => request.error;
+
         public void Dispose() => request.Dispose();
 
         public Texture2D texture

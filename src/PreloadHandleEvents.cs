@@ -397,6 +397,7 @@ public class PreloadHandleEvents : MonoBehaviour
             }
         }
         www.Dispose();
+        
     }
 
     IEnumerator OnLoadBMSprite()

@@ -1,6 +1,8 @@
 // The host for the tests: a stand-in game server in-process, the client pointed at it by its
 // settings, a clean engine with the example's scene builders, and the steps a player takes.
 using System;
+using System.Reflection;
+using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -32,6 +34,9 @@ public abstract class ClientTest : IDisposable
         EngineHost.Reset();
         Server.Dispose();
     }
+
+    // The stand-in server's rules (config.json), which a test may change to provoke a refusal.
+    protected JsonNode ServerConfig => (JsonNode)typeof(StandInServer).GetField("config", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server);
 
     protected static string ActiveScene => SceneManager.GetActiveScene().name;
 

@@ -94,7 +94,7 @@ public class LobbyTests : ClientTest
         }
         else
         {
-            ((JsonNode)typeof(StandInServer).GetField("config", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server))["games"] = new JsonArray();
+            ServerConfig["games"] = new JsonArray();
         }
         StartClient();
         Assert.True(Until(() => Notice != null));

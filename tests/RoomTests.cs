@@ -1,8 +1,5 @@
 // Jobs 14-18: table list, create table, search table, table info and inviting players.
 using System.Linq;
-using System.Reflection;
-using System.Text.Json.Nodes;
-using GameServer;
 using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Entities.Data;
@@ -79,17 +76,16 @@ public class RoomTests : ClientTest
         PopupCommonScript common = Find<PopupCommonScript>("PopupCommon(Clone)");
         Assert.Equal(new[] { "You need at least 50,000,000 chips for this table", "Free chip", "Buy chip" },
             new[] { common.textMessage.text, common.textNegative.text, common.textPositive.text });
-        JsonNode config = (JsonNode)typeof(StandInServer).GetField("config", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server);
-        config["maxTablesPerBet"] = 0;
+        ServerConfig["maxTablesPerBet"] = 0;
         Bets(1)[0].btQuickPlay.onClick.Invoke();
         Assert.True(Until(() => EngineHost.Find("PopupNotice(Clone)") != null));
         Assert.Equal("All tables with this bet are full", Find<PopupNoticeScript>("PopupNotice(Clone)").textMessage.text);
         Assert.False(EngineHost.Find("LoadingPanel").activeSelf);
-        config["group"] = "other";
+        ServerConfig["group"] = "other";
         Tap("ButtonBack");
         Assert.True(Until(() => !EngineHost.Find("LoadingPanel").activeSelf, 5f));
         Assert.Equal(LocalDataManager.SCENE_LIST_ROOM, ActiveScene);
-        config["group"] = "shankoemee";
+        ServerConfig["group"] = "shankoemee";
         Tap("ButtonBack");
         Assert.True(Until(() => ActiveScene == LocalDataManager.SCENE_LOBBY));
     }

@@ -72,7 +72,7 @@ public class InviteController : MonoBehaviour
     }
     public void onGetUserSuggest(SFSObject dataObject)
     {
-        int err_code = dataObject.GetInt("err_code");
+        int err_code = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if (err_code == 0)
         {
             SFSObject data = (SFSObject)dataObject.GetSFSObject("data");

@@ -30,7 +30,7 @@ public class ListRoomController : MonoBehaviour {
         }
         else
         {
-            SceneManager.LoadScene("AwakeScene");
+            SceneManager.LoadScene(LocalDataManager.SCENE_AWAKE);
             return;
         }
         RegisterSFSEvent();
@@ -151,7 +151,7 @@ public class ListRoomController : MonoBehaviour {
     }
 
     private void OnExtJoinRoom(SFSObject dataObject) {
-        int errCode = dataObject.GetInt("err_code");
+        int errCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if (errCode != 0)
         {
             ShowLoading(false);
@@ -226,7 +226,7 @@ public class ListRoomController : MonoBehaviour {
         }
         else
         {
-            SceneManager.LoadScene("AwakeScene");
+            SceneManager.LoadScene(LocalDataManager.SCENE_AWAKE);
         }
     }
 
@@ -235,7 +235,7 @@ public class ListRoomController : MonoBehaviour {
         int errorCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if(errorCode == 0)
         {
-            SceneLoader.LoadScene("LobbyScene");
+            SceneLoader.LoadScene(LocalDataManager.SCENE_LOBBY);
         }
         else
         {
@@ -295,7 +295,7 @@ public class ListRoomController : MonoBehaviour {
 		Debug.Log ("Room Join");
 		if (room.IsGame) {
 			sfs.RemoveAllEventListeners ();
-            string sceneID = "ShanKoeMee";
+            string sceneID = LocalDataManager.SCENE_GAME_SHANKOEMEE;
 			if (!string.IsNullOrEmpty(sceneID)) {
 				SceneLoader.LoadScene (sceneID);
 			}

@@ -6,7 +6,7 @@ using UnityEngine.Events;
 public class LoadingScript : MonoBehaviour {
 
     public GameObject loadingPanel;
-    private float timeOut = 30;
+    private float timeOut = ConstantData.TIMEOUT;
     public static LoadingScript Instance;
 
     public UnityEventCommon eventLoadingTimeOut;
@@ -36,7 +36,7 @@ public class LoadingScript : MonoBehaviour {
     }
 
     public void ShowLoading(bool isShow) {
-        timeOut = 30;
+        timeOut = ConstantData.TIMEOUT;
         loadingPanel.SetActive(isShow);
         transform.SetAsLastSibling();
     }

@@ -65,7 +65,7 @@ public class LobbyController : MonoBehaviour
 
     public void OnSelectTableClicked()
     {
-        SceneLoader.LoadScene("ListRoomScene");
+        SceneLoader.LoadScene(LocalDataManager.SCENE_LIST_ROOM);
     }
 
     public void ShowLoading(bool isShow) {

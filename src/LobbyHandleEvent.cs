@@ -19,7 +19,7 @@ public class LobbyHandleEvent : MonoBehaviour
         }
         else
         {
-            SceneManager.LoadScene("AwakeScene");
+            SceneManager.LoadScene(LocalDataManager.SCENE_AWAKE);
             return;
         }
         RegisterSFSEvent();
@@ -80,7 +80,7 @@ public class LobbyHandleEvent : MonoBehaviour
         if (room.IsGame)
         {
             sfs.RemoveAllEventListeners();
-            SceneLoader.LoadScene("ShanKoeMee");
+            SceneLoader.LoadScene(LocalDataManager.SCENE_GAME_SHANKOEMEE);
         }
     }
 }

@@ -13,12 +13,12 @@ public class PopopAnimController : MonoBehaviour {
 
     public void OnShow() {
         this.transform.SetAsLastSibling();
-        this.GetComponent<Animator>().SetInteger("State",1);
+        this.GetComponent<Animator>().SetInteger("State",(int)CommonData.PopupState.OnShow);
     }
 
     public void OnHide()
     {
-        this.GetComponent<Animator>().SetInteger("State",2);
+        this.GetComponent<Animator>().SetInteger("State",(int)CommonData.PopupState.OnHide);
     }
 
     public void OnStartShowAnim()

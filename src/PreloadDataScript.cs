@@ -32,10 +32,10 @@ public class PreloadDataScript : MonoBehaviour
     /// </summary>
     private void SetDefaultSound()
     {
-        if (PlayerPrefs.GetInt("CGame.Music", -1) == -1)
-            PlayerPrefs.SetInt("CGame.Music", ConstantData.SWITCH_ON);
+        if (PlayerPrefs.GetInt(ConstantData.KEY_MUSIC, -1) == -1)
+            PlayerPrefs.SetInt(ConstantData.KEY_MUSIC, ConstantData.SWITCH_ON);
 
-        if (PlayerPrefs.GetInt("CGame.Music", 1) == ConstantData.SWITCH_ON)
+        if (PlayerPrefs.GetInt(ConstantData.KEY_MUSIC, 1) == ConstantData.SWITCH_ON)
             LocalDataManager.Instance.HasSound = true;
         else
             LocalDataManager.Instance.HasSound = false;

@@ -30,7 +30,7 @@ public class PreloadHandleEvents : MonoBehaviour
         }
         else
         {
-            SceneLoader.LoadScene("AwakeScene");
+            SceneLoader.LoadScene(LocalDataManager.SCENE_AWAKE);
             return;
         }
 
@@ -45,7 +45,7 @@ public class PreloadHandleEvents : MonoBehaviour
         StartLoading(_ => {
         }, finished => {
             if (finished) {
-                SceneManager.LoadScene("LobbyScene");
+                SceneManager.LoadScene(LocalDataManager.SCENE_LOBBY);
             }
         });
     }
@@ -339,7 +339,7 @@ public class PreloadHandleEvents : MonoBehaviour
     IEnumerator OnLoadProfile() {
         if (LocalDataManager.Instance.UserProfile == null) {
             SFSObject sfs = CommonUtils.SFSDataParam();
-            this.sfs.Send(new Sfs2X.Requests.ExtensionRequest("getReqBuddy",
+            this.sfs.Send(new Sfs2X.Requests.ExtensionRequest(ConstantData.EXT_BUDDY_GET_REQ_BUDDY,
                 sfs));
 
             string clientIP = LocalDataManager.Instance.ClientIP ?? string.Empty;

@@ -121,7 +121,7 @@ public class ProfileScript : MonoBehaviour {
         if (isActive) {
             soundValue = ConstantData.SWITCH_ON;
         }
-        PlayerPrefs.SetInt("CGame.Music", soundValue);
+        PlayerPrefs.SetInt(ConstantData.KEY_MUSIC, soundValue);
 
         if (soundValue == ConstantData.SWITCH_ON)
         {

@@ -107,9 +107,9 @@ public class ServerConnection : MonoBehaviour
         if (reason != ClientDisconnectionReason.MANUAL)
         {
             DisposeSFS();
-            if (!scene.name.Equals("LoginScene"))
+            if (!scene.name.Equals(LocalDataManager.SCENE_LOGIN))
             {
-                SceneLoader.LoadScene("LoginScene");
+                SceneLoader.LoadScene(LocalDataManager.SCENE_LOGIN);
             }
             else
             {
@@ -362,7 +362,7 @@ public class ServerConnection : MonoBehaviour
 
     public void OnLogout(BaseEvent evt)
     {
-        string session = PlayerPrefs.GetString("CGame.LoginSession");
+        string session = PlayerPrefs.GetString(ConstantData.KEY_LOGIN_SESSION);
         long timeCurrent = CommonUtils.getCurrentTimestamp();
         string hashSig = EncodeUtils.MD5Hash(session + timeCurrent + "YOUR_LOGOUT_SIGNATURE_SALT");
 
@@ -424,11 +424,11 @@ public class ServerConnection : MonoBehaviour
         else
         {
             string jsonRes = www.downloadHandler.text;
-            PlayerPrefs.SetString("CGame.LoginSession", string.Empty);
-            PlayerPrefs.SetString("CGame.LoginName", string.Empty);
+            PlayerPrefs.SetString(ConstantData.KEY_LOGIN_SESSION, string.Empty);
+            PlayerPrefs.SetString(ConstantData.KEY_LOGIN_NAME, string.Empty);
             LocalDataManager.Instance.ResetLocalData();
 
-            SceneManager.LoadScene("LoginScene");
+            SceneManager.LoadScene(LocalDataManager.SCENE_LOGIN);
         }
         www.Dispose();
     }
@@ -438,7 +438,7 @@ public class ServerConnection : MonoBehaviour
         yield return new WaitForSecondsRealtime(ConstantData.TIMEOUT);
         DisposeSFS();
         Debug.Log("count down ping pong time out:" + ConstantData.TIMEOUT);
-        SceneLoader.LoadScene("AwakeScene");
+        SceneLoader.LoadScene(LocalDataManager.SCENE_AWAKE);
     }
 
     void DisposeSFS()

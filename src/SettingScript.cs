@@ -112,7 +112,7 @@ public class SettingScript : MonoBehaviour
             switch_type = ConstantData.SWITCH_ON;
         }
 
-        PlayerPrefs.SetInt("CGame.Music", switch_type);
+        PlayerPrefs.SetInt(ConstantData.KEY_MUSIC, switch_type);
 
         if (switch_type == ConstantData.SWITCH_ON)
         {
@@ -135,7 +135,7 @@ public class SettingScript : MonoBehaviour
         {
             switch_type = ConstantData.SWITCH_ON;
         }
-        PlayerPrefs.SetInt("CGame.Music", switch_type);
+        PlayerPrefs.SetInt(ConstantData.KEY_MUSIC, switch_type);
 
         if (switch_type == ConstantData.SWITCH_ON)
         {
@@ -173,7 +173,7 @@ public class SettingScript : MonoBehaviour
                 switch_type = ConstantData.SWITCH_ON;
             }
 
-            PlayerPrefs.SetInt("CGame.Music", switch_type);
+            PlayerPrefs.SetInt(ConstantData.KEY_MUSIC, switch_type);
 
             if (switch_type == ConstantData.SWITCH_ON)
             {

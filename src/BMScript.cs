@@ -13,7 +13,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using UnityEngine.Networking;
-using static PopopAnimController;
 using static CommonData;
 
 public class BMScript : MonoBehaviour
@@ -56,12 +55,11 @@ public class BMScript : MonoBehaviour
         GetComponent<PopopAnimController>().OnHide();
     }
 
-    public void EndPopupAnim(int animState, int popuState)
+    public void EndPopupAnim(int animState, int popupState)
     {
-        // Both ints are converted to enums, but only the popup state affects what happens.
-        AnimState _animState = (AnimState)Enum.ToObject(typeof(AnimState), animState);
-        PopupState _popuState = (PopupState)Enum.ToObject(typeof(PopupState), popuState);
-        if (_popuState == PopupState.OnShow)
+        // Only the popup state affects what happens.
+        PopupState state = (PopupState)popupState;
+        if (state == PopupState.OnShow)
         {
             if (LocalDataManager.Instance.IsOnlyIAP())
             {
@@ -89,7 +87,7 @@ public class BMScript : MonoBehaviour
                     // values.
                     int chanelId = content.GetChild(0).GetComponent<BMChanelItem>().ChanelId;
                     content.GetChild(0).GetComponent<BMChanelItem>().SetIsOn(true);
-                    SetBMNormalItems((LocalDataManager.BMChanel)Enum.ToObject(typeof(LocalDataManager.BMChanel), chanelId));
+                    SetBMNormalItems((LocalDataManager.BMChanel)chanelId);
                 }
                 // A verticalNormalizedPosition of 1 scrolls the view to the top.
                 panelBMNormal.transform.FindDeepChild("ScrollViewBMItems").GetComponent<ScrollRect>().verticalNormalizedPosition = 1;
@@ -98,7 +96,7 @@ public class BMScript : MonoBehaviour
                 panelBMNormal.transform.FindDeepChild("ScrollViewChannels").GetComponent<Animator>().SetInteger("State", 1);
             }
         }
-        else if (_popuState == PopupState.OnHide)
+        else if (state == PopupState.OnHide)
         {
             if (LocalDataManager.Instance.IsOnlyIAP())
             {
@@ -112,15 +110,14 @@ public class BMScript : MonoBehaviour
         }
     }
 
-    public void StartPopupAnim(int animState, int popuState)
+    public void StartPopupAnim(int animState, int popupState)
     {
-        AnimState _animState = (AnimState)Enum.ToObject(typeof(AnimState), animState);
-        PopupState _popuState = (PopupState)Enum.ToObject(typeof(PopupState), popuState);
+        PopupState state = (PopupState)popupState;
 
-        if (_popuState == PopupState.OnShow)
+        if (state == PopupState.OnShow)
         {
         }
-        else if (_popuState == PopupState.OnHide)
+        else if (state == PopupState.OnHide)
         {
             if (LocalDataManager.Instance.IsOnlyIAP())
             {
@@ -144,9 +141,8 @@ public class BMScript : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(LocalDataManager.Instance.UserConfig.init_bommau))
         {
-            string _url = string.Format(LocalDataManager.Instance.UserConfig.init_bommau,
+            return string.Format(LocalDataManager.Instance.UserConfig.init_bommau,
                cate, uid, price, chip, Application.version, "android", Application.identifier);
-            return _url;
         }
 
         return string.Empty;
@@ -221,7 +217,7 @@ public class BMScript : MonoBehaviour
                         // deselected is ignored.
                         if (isOn)
                         {
-                            SetBMNormalItems((LocalDataManager.BMChanel)Enum.ToObject(typeof(LocalDataManager.BMChanel), id));
+                            SetBMNormalItems((LocalDataManager.BMChanel)id);
                         }
                     });
                     obj.transform.SetParent(content, false);
@@ -305,13 +301,13 @@ public class BMScript : MonoBehaviour
                 // The URL is built once per item when the list is made, from the channel's
                 // category, the user id, ent.amount as the price and ent.chip. It is empty when no
                 // template is configured.
-                string _url = InitBM(LocalDataManager.Instance.GetBomMauChanelCate((int)chanel), ServerConnection.Instance.GetUserID(), ent.amount, ent.chip);
+                string url = InitBM(LocalDataManager.Instance.GetBomMauChanelCate((int)chanel), ServerConnection.Instance.GetUserID(), ent.amount, ent.chip);
                 obj.GetComponent<BMItemScript>().SetOnItemCkicked(() =>
                 {
                     // The panel is activated first because the controller starts a coroutine, and
                     // coroutines cannot start on an inactive GameObject.
                     panelWv.SetActive(true);
-                    panelWv.GetComponent<BMWVController>().ShowWV(_url);
+                    panelWv.GetComponent<BMWVController>().ShowWV(url);
                 });
             }
         }

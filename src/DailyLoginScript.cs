@@ -46,7 +46,7 @@ public class DailyLoginScript : MonoBehaviour
         if (guiEventType.Equals(GUIEvent.GUI_FREECHIP_DAILY_LOGIN))
         {
             ISFSObject objAll = (ISFSObject)value;
-            ISFSArray ret = (ISFSArray)objAll.GetSFSArray("ret");
+            ISFSArray ret = objAll.GetSFSArray("ret");
             int today = objAll.GetInt("today");
 
             if (ret == null || ret.Size() == 0)
@@ -55,7 +55,7 @@ public class DailyLoginScript : MonoBehaviour
             }
             for (int i = 0; i < ret.Size(); i++)
             {
-                ISFSObject objSub = (ISFSObject)ret.GetSFSObject(i);
+                ISFSObject objSub = ret.GetSFSObject(i);
                 int numDay = objSub.GetInt("numDay");
                 int chip = objSub.GetInt("chip");
                 int chipBonus = objSub.GetInt("chipBonus");
@@ -113,24 +113,22 @@ public class DailyLoginScript : MonoBehaviour
     }
 
 
-    public void EndPopupAnim(int animState, int popuState)
+    public void EndPopupAnim(int animState, int popupState)
     {
-        FreechipContentAnim.FreechipContentState animStatetemp = (FreechipContentAnim.FreechipContentState)System.Enum.ToObject(typeof(FreechipContentAnim.FreechipContentState), animState);
-        CommonData.PopupState popuStatetemp = (CommonData.PopupState)System.Enum.ToObject(typeof(CommonData.PopupState), popuState);
+        CommonData.PopupState state = (CommonData.PopupState)popupState;
 
-        if (popuStatetemp == CommonData.PopupState.OnShow)
+        if (state == CommonData.PopupState.OnShow)
         {
         }
-        else if (popuStatetemp == CommonData.PopupState.OnHide)
+        else if (state == CommonData.PopupState.OnHide)
         {
         }
     }
 
-    public void StartPopupAnim(int animState, int popuState)
+    public void StartPopupAnim(int animState, int popupState)
     {
-        FreechipContentAnim.FreechipContentState animStatetemp = (FreechipContentAnim.FreechipContentState)System.Enum.ToObject(typeof(FreechipContentAnim.FreechipContentState), animState);
-        CommonData.PopupState popuStatetemp = (CommonData.PopupState)System.Enum.ToObject(typeof(CommonData.PopupState), popuState);
-        if (popuStatetemp == CommonData.PopupState.OnHide)
+        CommonData.PopupState state = (CommonData.PopupState)popupState;
+        if (state == CommonData.PopupState.OnHide)
         {
         }
     }

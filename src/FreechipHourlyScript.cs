@@ -77,24 +77,22 @@ public class FreechipHourlyScript : MonoBehaviour {
         }
     }
 
-    public void EndPopupAnim(int animState, int popuState)
+    public void EndPopupAnim(int animState, int popupState)
     {
-        FreechipContentAnim.FreechipContentState animStatetemp = (FreechipContentAnim.FreechipContentState)System.Enum.ToObject(typeof(FreechipContentAnim.FreechipContentState), animState);
-        CommonData.PopupState popuStatetemp = (CommonData.PopupState)System.Enum.ToObject(typeof(CommonData.PopupState), popuState);
+        CommonData.PopupState state = (CommonData.PopupState)popupState;
 
-        if (popuStatetemp == CommonData.PopupState.OnShow)
+        if (state == CommonData.PopupState.OnShow)
         {
         }
-        else if (popuStatetemp == CommonData.PopupState.OnHide)
+        else if (state == CommonData.PopupState.OnHide)
         {
         }
     }
 
-    public void StartPopupAnim(int animState, int popuState)
+    public void StartPopupAnim(int animState, int popupState)
     {
-        FreechipContentAnim.FreechipContentState animStatetemp = (FreechipContentAnim.FreechipContentState)System.Enum.ToObject(typeof(FreechipContentAnim.FreechipContentState), animState);
-        CommonData.PopupState popuStatetemp = (CommonData.PopupState)System.Enum.ToObject(typeof(CommonData.PopupState), popuState);
-        if (popuStatetemp == CommonData.PopupState.OnHide)
+        CommonData.PopupState state = (CommonData.PopupState)popupState;
+        if (state == CommonData.PopupState.OnHide)
         {
         }
     }

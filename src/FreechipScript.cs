@@ -45,11 +45,10 @@ public class FreechipScript : MonoBehaviour {
         GetComponent<PopopAnimController>().OnHide();
     }
 
-    public void EndPopupAnim(int animState, int popuState) {
-        PopopAnimController.AnimState animStatetemp = (PopopAnimController.AnimState)System.Enum.ToObject(typeof(PopopAnimController.AnimState), animState);
-        CommonData.PopupState popuStatetemp = (CommonData.PopupState)System.Enum.ToObject(typeof(CommonData.PopupState), popuState);
+    public void EndPopupAnim(int animState, int popupState) {
+        CommonData.PopupState state = (CommonData.PopupState)popupState;
 
-        if (popuStatetemp == CommonData.PopupState.OnShow) {
+        if (state == CommonData.PopupState.OnShow) {
             Transform contentTrans = transform.FindDeepChild("ContentPanelChannels");
             foreach (Transform child in contentTrans)
             {
@@ -66,15 +65,14 @@ public class FreechipScript : MonoBehaviour {
             transform.FindDeepChild("ScrollviewChannels").GetComponent<ScrollRect>().verticalNormalizedPosition = 1;
             transform.FindDeepChild("ScrollviewChannels").GetComponent<Animator>().SetInteger("State", (int)FreechipContentAnim.FreechipContentState.End);
         }
-        else if (popuStatetemp == CommonData.PopupState.OnHide) {
+        else if (state == CommonData.PopupState.OnHide) {
         }
     }
 
-    public void StartPopupAnim(int animState, int popuState) {
+    public void StartPopupAnim(int animState, int popupState) {
 
-        PopopAnimController.AnimState animStatetemp = (PopopAnimController.AnimState)System.Enum.ToObject(typeof(PopopAnimController.AnimState), animState);
-        CommonData.PopupState popuStatetemp = (CommonData.PopupState)System.Enum.ToObject(typeof(CommonData.PopupState), popuState);
-        if (popuStatetemp == CommonData.PopupState.OnHide) {
+        CommonData.PopupState state = (CommonData.PopupState)popupState;
+        if (state == CommonData.PopupState.OnHide) {
         }
 
     }

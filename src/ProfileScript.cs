@@ -86,32 +86,30 @@ public class ProfileScript : MonoBehaviour {
         Debug.Log("CCNS: " + currentChangeNameStatus);
     }
 
-    public void EndPopupAnim(int animState, int popuState)
+    public void EndPopupAnim(int animState, int popupState)
     {
-        PopopAnimController.AnimState animStateEnd = (PopopAnimController.AnimState) Enum.ToObject(typeof(PopopAnimController.AnimState),animState);
 
-        CommonData.PopupState popupState = (CommonData.PopupState) Enum.ToObject(typeof(CommonData.PopupState), popuState);
+        CommonData.PopupState state = (CommonData.PopupState)popupState;
 
-        if (popupState == CommonData.PopupState.OnShow)
+        if (state == CommonData.PopupState.OnShow)
         {
 
         }
-        else if (popupState == CommonData.PopupState.OnHide)
+        else if (state == CommonData.PopupState.OnHide)
         {
         }
     }
 
-    public void StartPopupAnim(int animState, int popuState)
+    public void StartPopupAnim(int animState, int popupState)
     {
-        PopopAnimController.AnimState animStateEnd = (PopopAnimController.AnimState)Enum.ToObject(typeof(PopopAnimController.AnimState), animState);
 
-        CommonData.PopupState popupState = (CommonData.PopupState)Enum.ToObject(typeof(CommonData.PopupState), popuState);
+        CommonData.PopupState state = (CommonData.PopupState)popupState;
 
-        if (popupState == CommonData.PopupState.OnShow)
+        if (state == CommonData.PopupState.OnShow)
         {
 
         }
-        else if (popupState == CommonData.PopupState.OnHide)
+        else if (state == CommonData.PopupState.OnHide)
         {
         }
     }

@@ -58,18 +58,17 @@ public class SettingScript : MonoBehaviour
     }
 
     //再生終了
-    public void EndPopupAnim(int animState, int popuState)
+    public void EndPopupAnim(int animState, int popupState)
     {
 
-        PopopAnimController.AnimState animStateAcc = (PopopAnimController.AnimState)Enum.ToObject(typeof(PopopAnimController.AnimState), animState);
-        CommonData.PopupState popuStateAcc = (CommonData.PopupState)Enum.ToObject(typeof(CommonData.PopupState), popuState);
+        CommonData.PopupState state = (CommonData.PopupState)popupState;
 
-        if (popuStateAcc == CommonData.PopupState.OnShow)
+        if (state == CommonData.PopupState.OnShow)
         {
 
 
         }
-        else if (popuStateAcc == CommonData.PopupState.OnHide)
+        else if (state == CommonData.PopupState.OnHide)
         {
 
         }
@@ -79,13 +78,12 @@ public class SettingScript : MonoBehaviour
 
 
     //animation
-    public void StartPopupAnim(int animState, int popuState)
+    public void StartPopupAnim(int animState, int popupState)
     {
 
-        PopopAnimController.AnimState animStateAcc = (PopopAnimController.AnimState)Enum.ToObject(typeof(PopopAnimController.AnimState), animState);
-        CommonData.PopupState popuStateAcc = (CommonData.PopupState)Enum.ToObject(typeof(CommonData.PopupState), popuState);
+        CommonData.PopupState state = (CommonData.PopupState)popupState;
 
-        if (popuStateAcc == CommonData.PopupState.OnShow)
+        if (state == CommonData.PopupState.OnShow)
         {
 
 
@@ -98,7 +96,7 @@ public class SettingScript : MonoBehaviour
                 soundSwitch.GetComponent<Animator>().SetInteger("State", 2);
             }
         }
-        else if (popuStateAcc == CommonData.PopupState.OnHide)
+        else if (state == CommonData.PopupState.OnHide)
         {
 
         }

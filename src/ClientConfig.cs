@@ -24,8 +24,8 @@ public class ClientConfig{
             JSONObject listLangValue = null;
             for (int i = 0; i < jsonData.list.Count; i++)
             {
-                string key = (string)jsonData.keys[i];
-                JSONObject val = (JSONObject)jsonData.list[i];
+                string key = jsonData.keys[i];
+                JSONObject val = jsonData.list[i];
                 if (key == "versionAssets")
                 {
                     // The numeric value is cast to int, dropping any fraction, so 3.0 becomes 3.
@@ -56,8 +56,8 @@ public class ClientConfig{
                     JSONObject dataValue = null;
                     for (int i = 0; i < langItem.list.Count; i++)
                     {
-                        string key = (string)langItem.keys[i];
-                        JSONObject val = (JSONObject)langItem.list[i];
+                        string key = langItem.keys[i];
+                        JSONObject val = langItem.list[i];
                         if (key == "lang")
                         {
                             lang = val.str;
@@ -88,8 +88,8 @@ public class ClientConfig{
                             // two entries without des collide on the empty key.
                             for (int i = 0; i < langItemInfo.list.Count; i++)
                             {
-                                string key = (string)langItemInfo.keys[i];
-                                JSONObject val = (JSONObject)langItemInfo.list[i];
+                                string key = langItemInfo.keys[i];
+                                JSONObject val = langItemInfo.list[i];
                                 if (key == "des")
                                 {
                                     des = val.str;

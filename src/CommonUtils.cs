@@ -9,9 +9,7 @@ public class CommonUtils : MonoBehaviour {
 	public CommonUtils () {}
 
 	public static string GetFirstTimeStamp() {
-		string prefsTimestamp = string.Empty;
-
-		prefsTimestamp = PlayerPrefs.GetString (ConstantData.KEY_TIMESTAMP, string.Empty);
+		string prefsTimestamp = PlayerPrefs.GetString (ConstantData.KEY_TIMESTAMP, string.Empty);
 		if (string.IsNullOrEmpty (prefsTimestamp)) {
 			DateTime curTime = System.DateTime.Now;
 			TimeSpan t = curTime - new System.DateTime(1970, 1, 1, 0, 0, 0, 0).ToLocalTime();
@@ -23,13 +21,9 @@ public class CommonUtils : MonoBehaviour {
 	}
 
     public static long getCurrentTimestamp() {
-        long timestamp = 0L;
-
         DateTime curTime = System.DateTime.Now;
         TimeSpan t = curTime - new System.DateTime (1970, 1, 1, 0, 0, 0, 0).ToLocalTime ();
-        timestamp = (long) t.TotalMilliseconds;
-
-        return timestamp;
+        return (long) t.TotalMilliseconds;
     }
 
     public static int[] getIntArray(SFSArray array) {
@@ -67,12 +61,12 @@ public class CommonUtils : MonoBehaviour {
     }
 
     public static string getAndroidInternalFilesDir() {
-        string[] var = { "/mnt/sdcard", "/sdcard", "/storage/sdcard0", "/storage/sdcard1" };   
+        string[] sdcardPaths = { "/mnt/sdcard", "/sdcard", "/storage/sdcard0", "/storage/sdcard1" };   
 
         if (Application.platform == RuntimePlatform.Android) {
-			for (var i = 0; i < var.Length; i++) {   
-				if (Directory.Exists (var [i])) {  
-					return var [i];    
+			for (var i = 0; i < sdcardPaths.Length; i++) {   
+				if (Directory.Exists (sdcardPaths [i])) {  
+					return sdcardPaths [i];    
 				}    
 			}
 		}

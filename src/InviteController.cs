@@ -72,8 +72,8 @@ public class InviteController : MonoBehaviour
     }
     public void onGetUserSuggest(SFSObject dataObject)
     {
-        int err_code = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
-        if (err_code == 0)
+        int errCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
+        if (errCode == 0)
         {
             SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
             SFSArray users = (SFSArray)data.GetSFSArray("users");
@@ -156,7 +156,7 @@ public class InviteController : MonoBehaviour
         {
             StopCoroutine(animationMoveInviteFriend);
         }
-        animationMoveInviteFriend = animationMoveChatbox(Vector3.zero);
+        animationMoveInviteFriend = animationMoveInvitePanel(Vector3.zero);
         StartCoroutine(animationMoveInviteFriend);
     }
 
@@ -166,7 +166,7 @@ public class InviteController : MonoBehaviour
         {
             StopCoroutine(animationMoveInviteFriend);
         }
-        animationMoveInviteFriend = animationMoveChatbox(posHide);
+        animationMoveInviteFriend = animationMoveInvitePanel(posHide);
         StartCoroutine(animationMoveInviteFriend);
     }
 
@@ -175,7 +175,7 @@ public class InviteController : MonoBehaviour
         sendGetUserList();
     }
 
-    IEnumerator animationMoveChatbox(Vector3 posDes)
+    IEnumerator animationMoveInvitePanel(Vector3 posDes)
     {
         float time = 0;
         // Runs for about one second of frame time and moves the panel at most speedMove units per

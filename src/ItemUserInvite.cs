@@ -44,8 +44,7 @@ public class ItemUserInvite : MonoBehaviour
         txPlayer.text = fullName;
         // The n0 format adds group separators and drops decimals using the current culture. For
         // example, 1234567 shows as 1,234,567 under en-US.
-        string m =  string.Format("{0:n0}", money);
-        txMoney.text = m;
+        txMoney.text = string.Format("{0:n0}", money);
         txVip.text = vip+"";
 
         btInvite.onClick.AddListener(() => { inviteController.onClickInviteUser(accountName); });

@@ -316,7 +316,7 @@ public class ListRoomController : MonoBehaviour {
         if (errCode == 0)
         {
             SFSObject dataPivot = (SFSObject)dataObject.GetSFSObject("data");
-            ISFSArray pivotValues = (ISFSArray)dataPivot.GetSFSArray("pivots");
+            ISFSArray pivotValues = dataPivot.GetSFSArray("pivots");
             if (pivotValues != null)
             {
                 List<int> pivots = new List<int>();

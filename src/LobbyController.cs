@@ -107,7 +107,7 @@ public class LobbyController : MonoBehaviour
         PlayerPrefs.DeleteAll();
     }
 
-    IEnumerator DownloaImgKM(string url, Image image)
+    IEnumerator DownloadImgKM(string url, Image image)
     {
         WWW www = new WWW(url);
         yield return www;
@@ -122,7 +122,7 @@ public class LobbyController : MonoBehaviour
     {
         Image img = panelKM.transform.FindDeepChild("PanelContentKM").GetComponent<Image>();
         if (LocalDataManager.Instance.UserConfig != null && !string.IsNullOrEmpty(LocalDataManager.Instance.UserConfig.km_img_url))
-            yield return StartCoroutine(DownloaImgKM(LocalDataManager.Instance.UserConfig.km_img_url, img));
+            yield return StartCoroutine(DownloadImgKM(LocalDataManager.Instance.UserConfig.km_img_url, img));
 
         if (ServerConnection.Instance.GetIsKMMau() && !LocalDataManager.Instance.IsShowKM)
         {

@@ -96,8 +96,8 @@ public class MailScript : MonoBehaviour
             GameObject.Destroy(child.gameObject);
         }
 
-        Vector3 orilContenPos = leftBoxContent.localPosition;
-        Debug.Log("OriContent: " + orilContenPos);
+        Vector3 originalContentPos = leftBoxContent.localPosition;
+        Debug.Log("OriContent: " + originalContentPos);
 
         if (listMailEntity != null && listMailEntity.Count > 0)
         {
@@ -118,7 +118,7 @@ public class MailScript : MonoBehaviour
                 if (ent.money > 0.0f)
                 {
                     mailItemScript.attachment.SetActive(true);
-                    mailItemScript.textChip.text = TextUtils.FormatMoneyWithAbbreviateNumber((float)ent.money) + " Chip";
+                    mailItemScript.textChip.text = TextUtils.FormatMoneyWithAbbreviateNumber(ent.money) + " Chip";
                     mailItemScript.textMailContent.gameObject.SetActive(false);
                     mailItemScript.IsHasAttach = true;
 

@@ -45,14 +45,14 @@ public class MoneyBarScript : MonoBehaviour
     private IEnumerator UpdateTextChip(double lastChip, double targetChip, TextMeshProUGUI textChip)
     {
         int countChange = 20;
-        int tmpChip = (int)((targetChip - lastChip) / (double)countChange);
-        double tmpCurChip = lastChip;
+        int stepChip = (int)((targetChip - lastChip) / countChange);
+        double shownChip = lastChip;
 
         while (countChange > 0)
         {
-            tmpCurChip += tmpChip;
-            textChip.text = TextUtils.FormatChips(tmpCurChip);
-            currentChip = tmpCurChip;
+            shownChip += stepChip;
+            textChip.text = TextUtils.FormatChips(shownChip);
+            currentChip = shownChip;
             countChange--;
 
             yield return new WaitForEndOfFrame();

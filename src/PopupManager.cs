@@ -14,7 +14,7 @@ public class PopupManager : MonoBehaviour
 
     public void ShowNoticePopup(string title, string message, System.Action callback)
     {
-        GameObject item = Instantiate(popupNoticePrefab) as GameObject;
+        GameObject item = Instantiate(popupNoticePrefab);
         item.GetComponent<PopupNoticeScript>().SetTitle(title);
         item.GetComponent<PopupNoticeScript>().SetMessage(message);
         item.GetComponent<PopupNoticeScript>().SetOnCallback(callback);
@@ -23,7 +23,7 @@ public class PopupManager : MonoBehaviour
 
     public void ShowCommonPopup(string title, string message, System.Action<PopupCommonScript.EventType> callback, string negativeLabel = "Cancel", string positiveLabel = "OK")
     {
-        GameObject item = Instantiate(commonPopupPrefab) as GameObject;
+        GameObject item = Instantiate(commonPopupPrefab);
         item.GetComponent<PopupCommonScript>().SetTitle(title);
         item.GetComponent<PopupCommonScript>().SetMessage(message);
         item.GetComponent<PopupCommonScript>().SetEventCallback(callback);

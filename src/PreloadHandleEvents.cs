@@ -314,10 +314,10 @@ public class PreloadHandleEvents : MonoBehaviour
     IEnumerator OnLoadTopVip()
     {
         if (LocalDataManager.Instance.TopVipItems.Count == 0) {
-            SFSObject sfs = CommonUtils.SFSDataParam();
+            SFSObject dataParam = CommonUtils.SFSDataParam();
 
             this.sfs.Send(new Sfs2X.Requests.ExtensionRequest(ConstantData.EXT_TOP_VIP,
-                sfs));
+                dataParam));
         }
 
         yield return new WaitUntil(() => isHasResponseTopvip || LocalDataManager.Instance.TopVipItems.Count > 0);
@@ -327,10 +327,10 @@ public class PreloadHandleEvents : MonoBehaviour
     {
         if (LocalDataManager.Instance.Games.Count == 0)
         {
-            SFSObject sfs = CommonUtils.SFSDataParam();
+            SFSObject dataParam = CommonUtils.SFSDataParam();
 
             this.sfs.Send(new Sfs2X.Requests.ExtensionRequest(ConstantData.GET_LISTGAME,
-                sfs));
+                dataParam));
         }
 
         yield return new WaitUntil(() => LocalDataManager.Instance.Games.Count > 0);
@@ -338,16 +338,16 @@ public class PreloadHandleEvents : MonoBehaviour
 
     IEnumerator OnLoadProfile() {
         if (LocalDataManager.Instance.UserProfile == null) {
-            SFSObject sfs = CommonUtils.SFSDataParam();
+            SFSObject dataParam = CommonUtils.SFSDataParam();
             this.sfs.Send(new Sfs2X.Requests.ExtensionRequest(ConstantData.EXT_BUDDY_GET_REQ_BUDDY,
-                sfs));
+                dataParam));
 
             string clientIP = LocalDataManager.Instance.ClientIP ?? string.Empty;
-            SFSObject sfs1 = CommonUtils.SFSDataParam();
-            sfs1.PutUtfString("ClientIP", clientIP);
+            SFSObject profileParam = CommonUtils.SFSDataParam();
+            profileParam.PutUtfString("ClientIP", clientIP);
 
             this.sfs.Send(new Sfs2X.Requests.ExtensionRequest(ConstantData.GET_PROFILE_CMD,
-                sfs1));
+                profileParam));
         }
 
         yield return new WaitUntil(() => LocalDataManager.Instance.UserProfile != null);
@@ -358,8 +358,8 @@ public class PreloadHandleEvents : MonoBehaviour
         yield return this.StartCoroutine(OnLoadBMConfig());
 
         if (sfs != null && sfs.IsConnected) {
-            SFSObject sfs = CommonUtils.SFSDataParam();
-            this.sfs.Send(new Sfs2X.Requests.ExtensionRequest(ConstantData.EXT_BOMMAU_GET_ENABLE_CHANEL, sfs));
+            SFSObject dataParam = CommonUtils.SFSDataParam();
+            this.sfs.Send(new Sfs2X.Requests.ExtensionRequest(ConstantData.EXT_BOMMAU_GET_ENABLE_CHANEL, dataParam));
         }
         
         yield return new WaitUntil(() => isFinishGetChanel == true);

@@ -42,9 +42,9 @@ public class SceneLoader : MonoBehaviour
 			//Create a game object so that we can add the scene loader
 			GameObject sceneLoader = new GameObject("SceneLoader");
 			//Add a canvas to the game object because we can only use the scene loader in UGUI
-			Canvas can = sceneLoader.AddComponent<Canvas>();
-			can.renderMode = RenderMode.ScreenSpaceOverlay;
-			can.worldCamera = Camera.main;
+			Canvas canvas = sceneLoader.AddComponent<Canvas>();
+			canvas.renderMode = RenderMode.ScreenSpaceOverlay;
+			canvas.worldCamera = Camera.main;
 			//Add components
 			sceneLoader.AddComponent<SceneLoader>();
 			sceneLoader.AddComponent<CanvasGroup>();

@@ -219,10 +219,10 @@ public class ServerConnection : MonoBehaviour
             List<MailEntity> listMailEntity = new List<MailEntity>();
             if (data != null && data.ContainsKey("listSafe"))
             {
-                ISFSArray listSafeSafe = data.GetSFSArray("listSafe");
-                for (int i = 0; i < listSafeSafe.Size(); i++)
+                ISFSArray listSafe = data.GetSFSArray("listSafe");
+                for (int i = 0; i < listSafe.Size(); i++)
                 {
-                    listMailEntity.Add(MailEntity.Create(listSafeSafe.GetSFSObject(i)));
+                    listMailEntity.Add(MailEntity.Create(listSafe.GetSFSObject(i)));
                 }
 
             }
@@ -423,7 +423,6 @@ public class ServerConnection : MonoBehaviour
         }
         else
         {
-            string jsonRes = www.downloadHandler.text;
             PlayerPrefs.SetString(ConstantData.KEY_LOGIN_SESSION, string.Empty);
             PlayerPrefs.SetString(ConstantData.KEY_LOGIN_NAME, string.Empty);
             LocalDataManager.Instance.ResetLocalData();

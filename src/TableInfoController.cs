@@ -48,8 +48,7 @@ public class TableInfoController : MonoBehaviour
             if (isShowMoneyTrue)
             {
                 int moneyReq= (int)((Variable)room.GetVariable("moneyReq")).Value;
-                string m1 = ShanUtils.getStringViewMoneyShort(moneyReq);
-                txTableAmount.text = str_tx_table_info_amount + ": " + m1;
+                txTableAmount.text = str_tx_table_info_amount + ": " + ShanUtils.getStringViewMoneyShort(moneyReq);
             } else
             {
                 double money = (double)((Variable)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_MONEY)).Value;
@@ -58,8 +57,7 @@ public class TableInfoController : MonoBehaviour
                 money = money / 1000;
                 long moneyUser = (long)Mathf.Round((float)money);
                 moneyUser = GameConstant.getMoneyTabelReq(moneyUser);
-                string m2 = ShanUtils.getStringViewMoneyShort(moneyUser);
-                txTableAmount.text = str_tx_table_info_amount + ": " + m2;
+                txTableAmount.text = str_tx_table_info_amount + ": " + ShanUtils.getStringViewMoneyShort(moneyUser);
             }
            
         }

@@ -5,7 +5,7 @@ public class OneSignalController
 
     public void sendTagOneSignal(UserProfileEntity profile)
     {
-        PushNotificationService.SendTag("userId", profile.userId.ToString());
-        PushNotificationService.SendTag("vip", profile.vip.ToString());
+        OneSignal.SendTag("userId", profile.userId.ToString());
+        OneSignal.SendTag("vip", profile.vip.ToString());
     }
 }
